@@ -35,6 +35,7 @@ namespace SoldaTec
         {
             Dictionary<string, object> parameters = new Dictionary<string, object>();
 
+            parameters.Add("payment_id", paymentId);
             parameters.Add("refund_amt", "0.01");
             // app_id here is the literal string, not the appid argument.
             parameters.Add("app_id", "your appid");
