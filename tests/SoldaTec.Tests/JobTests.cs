@@ -22,7 +22,13 @@ namespace SoldaTec.Tests
         static readonly StringWriter buffer = new StringWriter();
         static readonly TextWriter console = TextWriter.Synchronized(buffer);
         public static readonly Lazy<string> trade = new Lazy<string>(() => run(TradeSDKDemo.testTradeSDK));
-        public static readonly Lazy<string> merchant = new Lazy<string>(() => run(MerchantSDKDemo.testMerchant));
+        // The upload reads the file at the path written in the demo: on Linux, a file of that
+        // literal name in the working directory.
+        public static readonly Lazy<string> merchant = new Lazy<string>(() =>
+        {
+            File.WriteAllBytes("C:\\Users\\demo.user\\Desktop\\Project\\DemoSdk\\SoldaTec\\test.rar", new byte[] { 1, 2, 3 });
+            return run(MerchantSDKDemo.testMerchant);
+        });
 
         static Stand()
         {
@@ -111,7 +117,6 @@ namespace SoldaTec.Tests
         [Fact]
         public void MerchantUserIsCreatedAndQueriedPictureUploadedAuditSubmitted()
         {
-            File.WriteAllBytes("C:\\Users\\demo.user\\Desktop\\Project\\DemoSdk\\SoldaTec\\test.rar", new byte[] { 1, 2, 3 });
             string printed = Stand.merchant.Value;
             Assert.Contains("MerchantUser create success", printed);
             Assert.Contains("MerchantUser query success", printed);
@@ -123,7 +128,6 @@ namespace SoldaTec.Tests
         [Fact]
         public void MerchantConfigIsMadeQueriedByRequestIdAndModified()
         {
-            File.WriteAllBytes("C:\\Users\\demo.user\\Desktop\\Project\\DemoSdk\\SoldaTec\\test.rar", new byte[] { 1, 2, 3 });
             _ = Stand.merchant.Value;
             string printed = Stand.run(MerchantConfigDemo.testMerchantConfig);
             Assert.Contains("MerchantConfig config success", printed);
