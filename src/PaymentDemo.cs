@@ -26,18 +26,22 @@ namespace SoldaTec
             //冲正
             String paymentId = "002112019102420545010033426145952493568";
             //冲正创建
-            testCreateReverse(paymentId, appId);
+            Dictionary<string, object> reverse = testCreateReverse(paymentId, appId);
             //冲正列表
             testReverseList(appId, paymentId);
             //冲正查询
-            testQueryReverse(appId, paymentId);
+            object reverseId;
+            reverse.TryGetValue("id", out reverseId);
+            testQueryReverse(appId, (String)reverseId);
 
             //确认
             //确认创建
             paymentId = "002112019102420545010033426145952493568";
-            testCreateConfirm(paymentId, appId);
+            Dictionary<string, object> confirm = testCreateConfirm(paymentId, appId);
             //确认查询
-            testQueryConfirm(appId, paymentId);
+            object confirmId;
+            confirm.TryGetValue("id", out confirmId);
+            testQueryConfirm(appId, (String)confirmId);
             //确认列表查询
             testQueryConfirmList(appId, paymentId);
 

@@ -356,11 +356,12 @@ namespace SoldaTec
         public static string timeStamp()
         {
             DateTime d1 = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-            // The epoch is built with Kind Unspecified, so ToLocalTime treats it as UTC. Both
-            // operands are then local time, and the zone offset cancels in the subtraction.
+            // The epoch is built with Kind Unspecified, so ToLocalTime treats it as UTC. The two
+            // local times may carry different offsets (1970's and today's), so both go back to UTC
+            // before the subtraction.
             d1 = TimeZone.CurrentTimeZone.ToLocalTime(d1);
             DateTime d2 = DateTime.Now;
-            TimeSpan ts = d2 - d1;
+            TimeSpan ts = d2.ToUniversalTime() - d1.ToUniversalTime();
             // The cast truncates fractional milliseconds.
             long timeStamp =  (long)ts.TotalMilliseconds;
             return ""+timeStamp;

@@ -37,8 +37,7 @@ namespace SoldaTec
 
             parameters.Add("payment_id", paymentId);
             parameters.Add("refund_amt", "0.01");
-            // app_id here is the literal string, not the appid argument.
-            parameters.Add("app_id", "your appid");
+            parameters.Add("app_id", appid);
             // Each run gets a new refund order number from the millisecond timestamp. Two calls in
             // one millisecond would collide.
             parameters.Add("refund_order_no", "jsdk_refund_" + Program.timeStamp());

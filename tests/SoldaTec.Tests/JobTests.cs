@@ -102,7 +102,9 @@ namespace SoldaTec.Tests
             Assert.Contains("Refund.create success", printed);
             Assert.Contains("Refund.query success", printed);
             JArray refunds = (JArray)RefundDemo.testQueryRefund(appId, paymentId)["data"];
-            Assert.Equal(paymentId, (string)Assert.Single(refunds)["payment_id"]);
+            JToken refund = Assert.Single(refunds);
+            Assert.Equal(paymentId, (string)refund["payment_id"]);
+            Assert.Equal(appId, (string)refund["app_id"]);
         }
 
         [Fact]
