@@ -157,14 +157,13 @@ namespace SoldaTec
         /// 查询冲正
         /// </summary>
         /// <param name="appId"></param>
-        /// <param name="paymentId"></param>
+        /// <param name="reverseId"></param>
         /// <returns></returns>
-        public static Dictionary<string, object> testQueryReverse(String appId, string paymentId)
+        public static Dictionary<string, object> testQueryReverse(String appId, string reverseId)
         {
             Dictionary<string, object> parameters = new Dictionary<string, object>();
-            // The argument goes out as reverse_id, so whatever is passed in is used as the reverse
-            // id.
-            parameters.Add("reverse_id", paymentId);
+            // The argument goes out as reverse_id.
+            parameters.Add("reverse_id", reverseId);
             Dictionary<string, object> result = Payment.queryReverse(parameters, merchantKey);
 
             object error;
